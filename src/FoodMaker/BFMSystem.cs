@@ -91,6 +91,9 @@ namespace Dravatia.FoodMaker
             set
             {
                 m_sfxManager.Volume = value ? 1 : 0;
+                // Kept in the persister, which StartSystem reads the volume from.
+                m_ptdPersister.SoundVolume = m_sfxManager.Volume;
+                m_persisters.SaveAll();
             }
         }
 
