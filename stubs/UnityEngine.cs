@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine, UnityEngine.UI, UnityEngine.SceneManagement): the members the game calls, no renderer.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -108,14 +109,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : Component
         {
-            foreach (var component in m_components)
-            {
-                if (component is T found)
-                {
-                    return found;
-                }
-            }
-            return null;
+            return m_components.OfType<T>().FirstOrDefault();
         }
     }
 

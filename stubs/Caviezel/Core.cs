@@ -1,5 +1,6 @@
 // Replacement for the Caviezel framework's core: the engine that holds and starts the systems, and the scene starter.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -44,14 +45,7 @@ namespace Caviezel.Core
 
         public T GetSystem<T>() where T : BaseSystem
         {
-            foreach (var system in m_systems)
-            {
-                if (system is T found)
-                {
-                    return found;
-                }
-            }
-            return null;
+            return m_systems.OfType<T>().FirstOrDefault();
         }
 
         public void StartEngine()
