@@ -87,5 +87,10 @@ namespace GoogleMobileAds.Api
         {
             Console.WriteLine("banner " + m_unitId + ": hidden");
         }
+
+        public void Destroy()
+        {
+            Console.WriteLine("banner " + m_unitId + ": destroyed");
+        }
     }
 }

@@ -53,6 +53,8 @@ namespace Dravatia.FoodMaker.Tests
             Assert.Single(lines, "init store");
             Assert.Contains("unity ads: initialised with game id 1000000", lines);
             Assert.Contains("banner ca-app-pub-0000000000000000/0000000000: shown at the bottom", lines);
+            // The restart destroys the first banner before it loads the second.
+            Assert.Single(lines, "banner ca-app-pub-0000000000000000/0000000000: destroyed");
             game.System.ShowBanner(false);
             Assert.Equal(new[] { "banner ca-app-pub-0000000000000000/0000000000: hidden" }, Play(game));
         }
@@ -60,7 +62,10 @@ namespace Dravatia.FoodMaker.Tests
         [Fact]
         public void EmptyBannerUnitIdFailsTheLoadWhileTheGameGoesOn()
         {
-            var game = Start(g => g.System.m_bannerAdmob.UnitId = " ");
+            // Restarted with an empty unit id, the banner that loaded first is gone and the new one fails.
+            var game = Start();
+            game.System.m_bannerAdmob.UnitId = " ";
+            game.Start();
             Assert.Contains("banner failed to load: no unit id", Play(game));
             game.System.ShowBanner(true);
             Assert.Equal(new[] { "scene: Play loaded", "sound off button: hidden; store buttons: shown" }, Play(game, "click ToGame"));

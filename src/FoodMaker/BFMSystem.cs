@@ -204,6 +204,13 @@ namespace Dravatia.FoodMaker
                     // reach the SDK.
                     MobileAds.Initialize(m_bannerAdmob.AppId.Trim());
                     var request = new AdRequest.Builder().Build();
+                    // A restart replaces the banner: the previous one is destroyed, and nothing
+                    // counts as loaded until the new one loads.
+                    if (m_banner != null)
+                    {
+                        m_banner.Destroy();
+                        m_bannerLoaded = false;
+                    }
                     m_banner = new BannerView(m_bannerAdmob.UnitId.Trim(), AdSize.SmartBanner, AdPosition.Bottom);
                     // The loaded flag gates ShowBanner; a failed load only prints the error, so
                     // the banner stays unusable.
