@@ -121,7 +121,6 @@ namespace Dravatia.IceCream
         private void CreateNewColorFill()
         {
             m_lastIndex++;
-            m_lastFillPosition = m_lastFillPosition;
             var fillColor = new GameObject("fill");
             var image = fillColor.AddComponent<Image>();
             image.sprite = m_pixelSprite;
