@@ -79,7 +79,7 @@ namespace Dravatia.IceCream
             {
                 // m_lastIndex is valid here because the first press always makes a layer, since
                 // m_lastColor starts at -1.
-                var image = m_colorFillImages[m_lastIndex] as Image;
+                var image = m_colorFillImages[m_lastIndex];
                 var increment = m_fillIncrement * dt;
                 var newHeight = image.rectTransform.Height() + increment;
                 image.rectTransform.SetSize(new Vector2(image.rectTransform.Width(), newHeight));
@@ -114,7 +114,6 @@ namespace Dravatia.IceCream
             {
                 return;
             }
-            var image = m_colorFillImages[m_lastIndex] as Image;
             m_panelPressed = 0;
         }
 
