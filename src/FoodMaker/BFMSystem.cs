@@ -169,8 +169,7 @@ namespace Dravatia.FoodMaker
                 
                 if (ShouldShowAds())
                 {
-                    var adSystem = gameEngine.GetSystem<AdSystem>();
-                    var rewardManager = adSystem.GetManager<AdRewardManager>();
+                    var rewardManager = m_adsSystem.GetManager<AdRewardManager>();
                     if (m_rewardFb.m_shouldLoad)
                     {
                         rewardManager.Add(new FBAdsReward(m_rewardFb, rewardManager));
