@@ -68,11 +68,11 @@ namespace Dravatia.FoodMaker
         private BannerView m_banner;
         private bool m_bannerLoaded;
 
-        public void ShowBanner(bool flag)
+        public void ShowBanner(bool show)
         {
             // Calls made before a banner has loaded, or when no banner was created, are ignored.
             if (!m_bannerLoaded) return;
-            if (flag)
+            if (show)
             {
                 m_banner.Show();
             }

@@ -120,8 +120,8 @@ namespace Dravatia.IceCream
         private void CreateNewColorFill()
         {
             m_lastIndex++;
-            var fillColor = new GameObject("fill");
-            var image = fillColor.AddComponent<Image>();
+            var fill = new GameObject("fill");
+            var image = fill.AddComponent<Image>();
             image.sprite = m_pixelSprite;
             image.rectTransform.SetParent(gameObject.transform);
             // A bottom pivot makes the height grow upward from m_lastFillPosition.
